@@ -29,7 +29,7 @@ namespace dortaRio
                 Array.Copy(tempKey, key, 8);
             }
             
-            byte[] inputByteArray = Encoding.ASCII.GetBytes(str);
+            byte[] inputByteArray = Encoding.UTF8.GetBytes(str);
             MemoryStream mStream = new MemoryStream();
             ICryptoTransform cTransform = DES.CreateEncryptor(key, key);
             CryptoStream cStream = new CryptoStream(mStream, cTransform, CryptoStreamMode.Write);
@@ -47,7 +47,7 @@ namespace dortaRio
 
             DESCryptoServiceProvider DES = new DESCryptoServiceProvider();
             byte[] key = Encoding.ASCII.GetBytes(encryptKey);
-            byte[] inputByteArray = Encoding.ASCII.GetBytes(str);
+            byte[] inputByteArray = Encoding.UTF8.GetBytes(str);
             MemoryStream mStream = new MemoryStream();
             ICryptoTransform cTransform = DES.CreateEncryptor(key, key);
             CryptoStream cStream = new CryptoStream(mStream, cTransform, CryptoStreamMode.Write);
@@ -70,7 +70,7 @@ namespace dortaRio
             CryptoStream cStream = new CryptoStream(mStream, DES.CreateDecryptor(key, key), CryptoStreamMode.Write);
             cStream.Write(inputByteArray, 0, inputByteArray.Length);
             cStream.FlushFinalBlock();
-            return Encoding.ASCII.GetString(mStream.ToArray());
+            return Encoding.UTF8.GetString(mStream.ToArray());
 
         }
         /**
@@ -93,7 +93,7 @@ namespace dortaRio
             CryptoStream cStream = new CryptoStream(mStream, DES.CreateDecryptor(key, key), CryptoStreamMode.Write);
             cStream.Write(inputByteArray, 0, inputByteArray.Length);
             cStream.FlushFinalBlock();
-            return Encoding.ASCII.GetString(mStream.ToArray());
+            return Encoding.UTF8.GetString(mStream.ToArray());
 
         }
     }
