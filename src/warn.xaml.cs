@@ -16,10 +16,9 @@ namespace dortaRio
         public warn()
         {
             InitializeComponent();
-            String image11 = "pack://application:,,,/dortaRio;component/Properties/../断开状态.png";
+            String imageUri = "pack://application:,,,/dortaRio;component/Properties/../断开状态.png";
                                 
-            ImageSource picture11 = new BitmapImage(new Uri(image11, UriKind.RelativeOrAbsolute));
-            note_image.Source = picture11;
+            note_image.Source = new BitmapImage(new Uri(imageUri, UriKind.RelativeOrAbsolute));
         }
 
         private void Window_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
